@@ -200,7 +200,7 @@ public class AdsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// With AdMob this builds and loads a fresh interstitial rather than displaying one.
+    /// With AdMob this shows the loaded interstitial; closing it loads the next one.
     /// </summary>
     public void ShowInterstitial()
     {
@@ -210,7 +210,7 @@ public class AdsManager : MonoBehaviour
         }
         if (UseAdmob)
         {
-            AdMob_RequestInterstitial();
+            AdMob_ShowInterstitial();
         }
         else if (UseUnityAds)
         {

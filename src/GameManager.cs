@@ -129,6 +129,7 @@ public class GameManager : MonoBehaviour
         //Reiniciar variables
         gameIsRuning = false;
         gameIsPaused = false;
+        resetGame.SetActive(false);
         gameIsRuning = false;
         StopAllCoroutines();
         totalTime = 0;
