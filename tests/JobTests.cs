@@ -112,7 +112,7 @@ public class JobTests
         play.Run("click Continue", "wait 0.1");
         Assert.True(Active("MainMenu"));
         Assert.True(Active("LevelsMenu"));
-        Assert.Equal("3", Text("LevelsMenu/CoinUpdater/Stars"));
+        Assert.Equal("3", Text("LevelsMenu/Stars"));
     }
 
     [Fact]
@@ -175,7 +175,7 @@ public class JobTests
         Assert.False(Active("MainMenu/Reward"));
         play.Run("remote CoinsReward 40", "click WatchAd", "key A");
         Assert.Equal(90, Saved("Coins"));
-        Assert.Equal("90", Text("CoinUpdater/Coins"));
+        Assert.Equal("90", Text("LevelsMenu/Coins"));
     }
 
     [Fact]
@@ -210,6 +210,9 @@ public class JobTests
         Assert.Equal(1, unity.Count("Unity Ads: rewardedVideo shown, Finished"));
         Assert.Equal(25, Saved("Coins"));
         Assert.DoesNotContain("[banner", unity.Show());
+        unity.Run("remote UseUnityAds false", "click Ad");
+        Assert.False(Tappable("WatchAd"));
+        Assert.Equal(0, unity.Count("Unity Ads: video shown"));
     }
 
     [Fact]
