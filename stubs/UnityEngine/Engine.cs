@@ -16,9 +16,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
 
@@ -98,10 +96,10 @@ namespace UnityEngine
         static Action builder;
 
         /// <summary>The fixed step of each frame, in seconds.</summary>
-        public static float Step = 0.02f;
+        public const float Step = 0.02f;
 
         /// <summary>Every object of the world, in the order they were made.</summary>
-        public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
+        public static IEnumerable<GameObject> Objects { get { return objects; } }
 
         /// <summary>Ends every object (they get OnDisable) and clears the clock, input and remote settings.</summary>
         public static void Reset()

@@ -47,8 +47,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool kept, destroyed;
 
-        public GameObject(string name) : this(name, null, true) { }
-
         public GameObject(string name, GameObject parent, bool active)
         {
             this.name = name;

@@ -15,10 +15,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     public struct Color
@@ -74,7 +70,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         A,
         Escape
     }
