@@ -68,7 +68,7 @@ namespace Example
             {
                 output.WriteLine(Usage);
             }
-            catch (IndexOutOfRangeException)
+            catch (Exception e) when (e is IndexOutOfRangeException || e is ArgumentException)
             {
                 output.WriteLine(Usage);
             }

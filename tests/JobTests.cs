@@ -170,11 +170,13 @@ public class JobTests
     {
         using var play = new Play().Run("click ENG", "click WatchAd");
         Assert.Equal(25, Saved("Coins"));
+        Assert.Equal("25", Text("MainMenu/Coins"));
         Assert.True(Active("MainMenu/Reward"));
         play.Run("wait 1");
         Assert.False(Active("MainMenu/Reward"));
         play.Run("remote CoinsReward 40", "click WatchAd", "key A");
         Assert.Equal(90, Saved("Coins"));
+        Assert.Equal("90", Text("MainMenu/Coins"));
         Assert.Equal("90", Text("LevelsMenu/Coins"));
     }
 

@@ -19,7 +19,7 @@ public sealed class Play : IDisposable
 {
     readonly string prefs = Path.GetTempFileName();
     readonly string[] args;
-    readonly StringWriter screen = new StringWriter();
+    public readonly StringWriter Screen = new StringWriter();
     Session session;
 
     public readonly StringWriter Log = new StringWriter();
@@ -39,7 +39,7 @@ public sealed class Play : IDisposable
     {
         if (session != null) session.Quit();
         Console.SetError(Log);
-        session = new Session(Options.Parse(args.Concat(new[] { "--prefs", prefs, "--seed", "7" }).ToArray()), screen);
+        session = new Session(Options.Parse(args.Concat(new[] { "--prefs", prefs, "--seed", "7" }).ToArray()), Screen);
         return this;
     }
 
@@ -51,9 +51,9 @@ public sealed class Play : IDisposable
 
     public string Show()
     {
-        int start = screen.ToString().Length;
+        int start = Screen.ToString().Length;
         session.Run("show");
-        return screen.ToString().Substring(start);
+        return Screen.ToString().Substring(start);
     }
 
     public int Count(string logged)

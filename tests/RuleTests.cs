@@ -206,4 +206,12 @@ public class RuleTests
         Assert.Equal("Sopa de Letras", Text("Title"));
         Assert.False(Active("LanguagePopup"));
     }
+
+    [Fact]
+    public void Session_AnswersAMistypedCommandWithTheUsageAndGoesOn()
+    {
+        using var play = new Play().Run("key escape", "key Q", "key A");
+        Assert.Equal(2, play.Screen.ToString().Split('\n').Count(line => line.StartsWith("commands: click PATH")));
+        Assert.Equal(25, Saved("Coins"));
+    }
 }
