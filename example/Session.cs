@@ -149,10 +149,16 @@ namespace Example
             return true;
         }
 
+        /// <summary>The active grid of letters, or null.</summary>
+        public static GameObject ShownGrid()
+        {
+            return Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Crossword>() != null);
+        }
+
         /// <summary>The pointer goes down on the first cell, enters each cell after it and goes up: the cells' pointer events.</summary>
         void Drag(int[] cells)
         {
-            var grid = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && o.GetComponent<Crossword>() != null);
+            var grid = ShownGrid();
             if (grid == null || cells.Length < 2)
             {
                 output.WriteLine("no grid is shown");

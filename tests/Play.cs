@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Example;
 using UnityEngine;
@@ -99,9 +98,7 @@ public sealed class Play : IDisposable
 
     public static object Field(object target, string name, object value = null)
     {
-        FieldInfo field = null;
-        for (var type = target.GetType(); field == null; type = type.BaseType)
-            field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        var field = Scene.Field(target, name);
         if (value != null) field.SetValue(target, value);
         return field.GetValue(target);
     }
@@ -115,7 +112,7 @@ public sealed class Play : IDisposable
     /// <summary>The letters of the shown grid, [x, y].</summary>
     public static string[,] Grid()
     {
-        var rows = Engine.Objects.First(o => o.activeInHierarchy && o.GetComponent<Crossword>() != null).transform;
+        var rows = Session.ShownGrid().transform;
         var letters = new string[rows.childCount, rows.childCount];
         for (int y = 0; y < rows.childCount; y++)
             for (int x = 0; x < rows.childCount; x++)

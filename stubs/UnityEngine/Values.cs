@@ -14,7 +14,6 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
-
     }
 
     public struct Color
