@@ -325,8 +325,8 @@ public class AdsManager : MonoBehaviour
     #region Admob
 
     /// <summary>
-    /// The banner and interstitial are requested right away, so the banner shows as soon as it
-    /// loads.
+    /// The banner, when AutoBanner is on, and the interstitial are requested right away, so the
+    /// banner shows as soon as it loads.
     /// </summary>
     private void AdMob_Init()
     {
@@ -337,7 +337,8 @@ public class AdsManager : MonoBehaviour
         // Initialize the Google Mobile Ads SDK.
         MobileAds.Initialize(appId);
 
-        AdMob_RequestBanner();
+        if (AutoBanner)
+            AdMob_RequestBanner();
 
         AdMob_RequestInterstitial();
 
@@ -352,13 +353,15 @@ public class AdsManager : MonoBehaviour
 
     private void AdMob_DestroyBanners()
     {
-        AdMob_bannerView.Destroy();
+        if (AdMob_bannerView != null)
+            AdMob_bannerView.Destroy();
     }
 
     //Banner Methods
 
     private void AdMob_RequestBanner()
     {
+        AdMob_DestroyBanners();
 
         string adUnitId = Admob_BannerID;
 
@@ -598,9 +601,7 @@ public class AdsManager : MonoBehaviour
         if (Advertisement.IsReady(UnityAds_RewardedID))
         {
             var options = new ShowOptions { resultCallback = UnityAds_HandleShowResult };
-            // Shows the literal placement "rewardedVideo" instead of UnityAds_RewardedID, though
-            // readiness is checked against the field.
-            Advertisement.Show("rewardedVideo", options);
+            Advertisement.Show(UnityAds_RewardedID, options);
         }
         else
         {

@@ -292,7 +292,7 @@ public class Crossword : MonoBehaviour
                 {
                     if (i != y)
                     {
-                        x = CheckWordHorizontal(maxX, 0, i, word, inverted);
+                        x = CheckWordHorizontal(maxX, -1, i, word, inverted);
                         if (positionFounded)
                         {
                             y = i;
@@ -336,7 +336,7 @@ public class Crossword : MonoBehaviour
                 {
                     if (i != x)
                     {
-                        y = CheckWordVertical(maxY, i, 0, word, false, 1, inverted);
+                        y = CheckWordVertical(maxY, i, -1, word, false, 1, inverted);
                         if (positionFounded)
                         {
                             x = i;
@@ -387,7 +387,7 @@ public class Crossword : MonoBehaviour
                 {
                     if (i != x)
                     {
-                        y = CheckWordVertical(maxSize, i, y, word, diagonal, mode, inverted);
+                        y = CheckWordVertical(maxSize, i, -1, word, diagonal, mode, inverted);
                         if (positionFounded)
                         {
                             x = i;

@@ -41,14 +41,14 @@ public class EndGameMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds one coin every 0.05 s, so 70 coins take about 3.5 s. The loop ends only when
-    /// actualCoins equals coins exactly, so coins must be above actualCoins when this starts.
+    /// Adds one coin every 0.05 s up to coins, so 70 coins take about 3.5 s. The loop ends when
+    /// actualCoins reaches coins, at once when there are none to add.
     /// </summary>
     IEnumerator coinsCollect()
     {
         while (!coinsCollected)
         {
-            actualCoins++;
+            if (actualCoins < coins) actualCoins++;
             coinsAudio.Play();
             coinsText.text = "" + actualCoins;
             if (actualCoins == coins)
@@ -131,7 +131,7 @@ public class EndGameMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Must be called before Start runs the counter, or the count never matches the target.
+    /// Must be called before Start runs the counter, or the count stops at the old target.
     /// </summary>
     public void SetCoins(int coins)
     {

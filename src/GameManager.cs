@@ -136,12 +136,13 @@ public class GameManager : MonoBehaviour
         secondsTimeCount = 0;
         minutesTimeCount = 0;
         timer.text = "0:00";
+        starsEarned = 3;
         actualColor = 0;
         gameMusic.Stop();
 
         for (int i = 0; i < lineRendererInstances.Count; i++)
         {
-            lineRendererInstances[i].SetActive(false);
+            Destroy(lineRendererInstances[i]);
         }
         lineRendererInstances.Clear();
         // The generator restarts the game, which calls HideObjects and starts a new TimeCounter.
@@ -200,8 +201,8 @@ public class GameManager : MonoBehaviour
         }
 
         // Integer division, so any time above 50 s gives 0 here and only the flat bonus is paid. A
-        // totalTime of 0 throws DivideByZeroException.
-        float totalCoinsWord = baseCoins / totalTime;
+        // totalTime of 0 counts as 1.
+        float totalCoinsWord = baseCoins / System.Math.Max(totalTime, 1);
         totalCoinsWord = multiplier * totalCoinsWord;
         int totalCoins = Mathf.RoundToInt(totalCoinsWord);
         totalCoins += wordCoins;

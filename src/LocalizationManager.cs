@@ -139,7 +139,7 @@ public class LocalizationManager : MonoBehaviour
                 actualLevels = frLevels;
                 break;
         }
-        onChangeLanguage();
+        if (onChangeLanguage != null) onChangeLanguage();
     }
 
     /// <summary>
@@ -170,7 +170,7 @@ public class LocalizationManager : MonoBehaviour
                 actualLevels = frLevelsCanarias;
                 break;
         }
-        onChangeLanguage();
+        if (onChangeLanguage != null) onChangeLanguage();
     }
     /// <summary>
     /// The index points into the current language's level array and must be below its length.

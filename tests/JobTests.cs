@@ -96,6 +96,8 @@ public class JobTests
         Assert.NotEqual(before, Grid());
         play.Run("wait 1");
         Assert.Equal("0:01", Text("Timer"));
+        play.Run("wait 10").Solve();
+        Assert.Equal(1, play.Count("EndLevel: 3Stars"));
     }
 
     [Fact]
@@ -302,5 +304,7 @@ public class JobTests
         Find("EndGeneral").SetActive(true);
         play.Run("wait 0.1");
         Assert.Equal("25", Text("EndGeneral/Total"));
+        Assert.Equal("0", Text("EndGeneral/Coins"));
+        Assert.True(Tappable("EndGeneral/Continue"));
     }
 }

@@ -50,10 +50,14 @@ public class RuleTests
         using var play = new Play();
         var grid = ShownEasyGrid();
         var words = Enumerable.Range(0, 10).Select(i => new string((char)('A' + i), 8)).ToList();
-        var placed = grid.FillCrossword(words.ToList());
-        Assert.InRange(placed.Count, 1, 8);
-        var letters = Grid();
-        Assert.All(words, word => Assert.Equal(placed.Contains(word), Places(word, letters).Any()));
+        for (int run = 0; run < 10; run++)
+        {
+            grid.CleanCrossword();
+            var placed = grid.FillCrossword(words.ToList());
+            Assert.Equal(8, placed.Count);
+            var letters = Grid();
+            Assert.All(words, word => Assert.Equal(placed.Contains(word), Places(word, letters).Any()));
+        }
     }
 
     [Fact]
@@ -197,6 +201,8 @@ public class RuleTests
         Assert.Equal(0, off.Count("AdMob"));
         Assert.False(Tappable("EndLevel/Ad"));
         Assert.Equal(35, Saved("Coins"));
+        off.Run("click Continue", "click PlayGeneral", "click Large", "click Play", "wait 0.2");
+        Assert.True(Active("HardGrid"));
     }
 
     [Fact]
