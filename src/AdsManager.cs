@@ -126,8 +126,7 @@ public class AdsManager : MonoBehaviour
     /// </summary>
     IEnumerator AutoLoadAds()
     {
-        bool bTrue = true;
-        while (bTrue)
+        while (true)
         {
             yield return new WaitForSeconds(AutoLoadTime);
             LoadInterstitial();
@@ -332,10 +331,8 @@ public class AdsManager : MonoBehaviour
     {
 
 
-        string appId = Admob_AppID;
-
         // Initialize the Google Mobile Ads SDK.
-        MobileAds.Initialize(appId);
+        MobileAds.Initialize(Admob_AppID);
 
         if (AutoBanner)
             AdMob_RequestBanner();
@@ -363,11 +360,8 @@ public class AdsManager : MonoBehaviour
     {
         AdMob_DestroyBanners();
 
-        string adUnitId = Admob_BannerID;
-
-
         // Create a 320x50 banner at the bottom of the screen.
-        AdMob_bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
+        AdMob_bannerView = new BannerView(Admob_BannerID, AdSize.Banner, AdPosition.Bottom);
         // Create an empty ad request.
         AdRequest request = new AdRequest.Builder().Build();
         // Register for ad events.
@@ -409,10 +403,8 @@ public class AdsManager : MonoBehaviour
     private void AdMob_RequestInterstitial()
     {
 
-        string adUnitId = Admob_InterstitialID;
-
         // Initialize an InterstitialAd.
-        AdMob_interstitial = new InterstitialAd(adUnitId);
+        AdMob_interstitial = new InterstitialAd(Admob_InterstitialID);
 
         // Called when an ad request has successfully loaded.
         AdMob_interstitial.OnAdLoaded += AdMob_Interstitial_OnAdLoaded;
@@ -436,7 +428,6 @@ public class AdsManager : MonoBehaviour
     {
 
         // Create an empty ad request.
-        string adUnitId = Admob_InterstitialID;
         AdRequest request = new AdRequest.Builder().Build();
         // Load the interstitial with the request.
         AdMob_interstitial.LoadAd(request);
@@ -513,9 +504,8 @@ public class AdsManager : MonoBehaviour
     {
 
         // Create empty video ad request.
-        string adUnitId = Admob_RewardedID;
         AdRequest request = new AdRequest.Builder().Build();
-        AdMob_rewardBasedVideo.LoadAd(request, adUnitId);
+        AdMob_rewardBasedVideo.LoadAd(request, Admob_RewardedID);
     }
 
     #region Rewarded callback handlers
@@ -555,11 +545,9 @@ public class AdsManager : MonoBehaviour
     void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
         RewardedAd_Complete();
-        string type = args.Type;
-        double amount = args.Amount;
         MonoBehaviour.print(
             "HandleRewardBasedVideoRewarded event received for "
-                        + amount.ToString() + " " + type);
+                        + args.Amount.ToString() + " " + args.Type);
     }
 
     void HandleRewardBasedVideoLeftApplication(object sender, System.EventArgs args)

@@ -34,8 +34,7 @@ public class RewardedAd_Coins : MonoBehaviour
     /// </summary>
     IEnumerator CheckAvailable()
     {
-        bool btrue = true;
-        while (btrue)
+        while (true)
         {
             if (AdsManager.instance.IsRewardedAdLoaded())
             {
