@@ -225,7 +225,7 @@ public class AdsManager : MonoBehaviour
         }
         if (UseAdmob)
         {
-            return AdMob_IsInsterstitialLoaded();
+            return AdMob_IsInterstitialLoaded();
         }
         else if (UseUnityAds)
         {
@@ -392,7 +392,7 @@ public class AdsManager : MonoBehaviour
         }
     }
 
-    private bool AdMob_IsInsterstitialLoaded()
+    private bool AdMob_IsInterstitialLoaded()
     {
         return AdMob_interstitial.IsLoaded();
     }

@@ -73,7 +73,7 @@ public class Crossword : MonoBehaviour
     public string CheckCrossword(int startX, int endX, int startY, int endY)
     {
         //String to save typed text
-        string test = string.Empty;
+        string text = string.Empty;
 
         //Check the horizontal distance
         int dx = endX - startX;
@@ -137,11 +137,11 @@ public class Crossword : MonoBehaviour
             }
 
             //Add the letter in that direction to the string
-            test += charMatrix[startX + x, startY + y];
+            text += charMatrix[startX + x, startY + y];
         }
 
         //Return the string retrieved
-        return test;
+        return text;
     }
 
     /// <summary>
@@ -492,25 +492,25 @@ public class Crossword : MonoBehaviour
         {
             if (i != y)
             {
-                bool wordPlacbale = false;
+                bool wordPlaceable = false;
 
                 if (diagonal)
                 {
                     if (mode == 3)
                     {
-                        wordPlacbale = CheckWord(x, crosswordSize - (i + 1), mode, inverted,word);
+                        wordPlaceable = CheckWord(x, crosswordSize - (i + 1), mode, inverted,word);
                     }
                     else
                     {
-                        wordPlacbale = CheckWord(x, i, mode, inverted, word);
+                        wordPlaceable = CheckWord(x, i, mode, inverted, word);
                     }
                 }
                 else
                 {
-                    wordPlacbale = CheckWord(x, i, mode, inverted, word);
+                    wordPlaceable = CheckWord(x, i, mode, inverted, word);
                 }
 
-                if (wordPlacbale)
+                if (wordPlaceable)
                 {
                     positionFounded = true;
                     if (diagonal && mode == 3)

@@ -54,11 +54,11 @@ public class Plugins : MonoBehaviour
     /// </summary>
     public void CheckSkipableAd()
     {
-        int gamesNotShown = PlayerPrefs.GetInt("GamesPlayed", 0);
-        if (gamesNotShown >= 3)
+        int gamesPlayed = PlayerPrefs.GetInt("GamesPlayed", 0);
+        if (gamesPlayed >= 3)
         {
-            int sessions = PlayerPrefs.GetInt("TotalGames", 0);
-            if (sessions >= 3)
+            int totalGames = PlayerPrefs.GetInt("TotalGames", 0);
+            if (totalGames >= 3)
             {
                 AdsManager.instance.ShowInterstitial();
                 PlayerPrefs.SetInt("TotalGames", 0);

@@ -21,11 +21,11 @@ public class UINumberUpdateComponent : MonoBehaviour
 
         // Reads the key every frame and rewrites the text only when the value changes. lastValue
         // starts at 0, so a stored 0 leaves the text untouched.
-        int a = PlayerPrefs.GetInt(NameVariable);
+        int value = PlayerPrefs.GetInt(NameVariable);
 
-        if (a != lastValue)
+        if (value != lastValue)
         {
-            lastValue = a;
+            lastValue = value;
             UpdateText.text = lastValue.ToString();
         }
     }
