@@ -101,8 +101,7 @@ public class CategoriesMenu : Menu
     /// </summary>
     public int CheckStars()
     {
-        int stars = 0;
-        stars = PlayerPrefs.GetInt(GetId() + "_stars", 0);
+        int stars = PlayerPrefs.GetInt(GetId() + "_stars", 0);
         switch (stars) {
             case 0:
                 break;

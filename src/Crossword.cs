@@ -325,7 +325,7 @@ public class Crossword : MonoBehaviour
         int x = Random.Range(0, crosswordSize);
         int y;
 
-        y = y =  Random.Range(0, maxY + 1);
+        y = Random.Range(0, maxY + 1);
 
         if (!CheckWord(x, y, 1, inverted, word))
         {

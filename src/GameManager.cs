@@ -130,7 +130,6 @@ public class GameManager : MonoBehaviour
         gameIsRuning = false;
         gameIsPaused = false;
         resetGame.SetActive(false);
-        gameIsRuning = false;
         StopAllCoroutines();
         totalTime = 0;
         secondsTimeCount = 0;
@@ -364,8 +363,8 @@ public class GameManager : MonoBehaviour
             // Acts only when the pointer enters a different cell.
             if (lastXLetter != letter.GetXPos() || lastYLetter != letter.GetYPos())
             {
-                lastXLetter = (letter.GetXPos());
-                lastYLetter = (letter.GetYPos());
+                lastXLetter = letter.GetXPos();
+                lastYLetter = letter.GetYPos();
                 
                 CheckViability(letter.GetXPos(), letter.GetYPos());
 

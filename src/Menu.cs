@@ -1,4 +1,3 @@
-using System.Runtime.ConstrainedExecution;
 using UnityEngine;
 
 public class Menu : MonoBehaviour
