@@ -64,11 +64,7 @@ namespace Example
             {
                 Run(words);
             }
-            catch (FormatException)
-            {
-                output.WriteLine(Usage);
-            }
-            catch (Exception e) when (e is IndexOutOfRangeException || e is ArgumentException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
             {
                 output.WriteLine(Usage);
             }
